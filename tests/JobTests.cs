@@ -42,6 +42,7 @@ public class JobTests
     {
         Assert.Equal("S FirstSequence\nS Second\n\n", run("click Canvas/Sequence addSequence",
             "type Canvas/Sequence/List/1/Name Second", "click Camera copySequenceToClipboard", "print clipboard"));
+        // A second start reads the file again.
         PlayerPrefs.path = PlayerPrefs.path;
         Assert.Equal("S FirstSequence\nS Second\n\n", run("print Canvas/RawValues"));
     }
