@@ -56,13 +56,8 @@ namespace UnityEngine
         /// </summary>
         public static void Destroy(Object obj)
         {
-            GameObject g = (GameObject)obj;
-            g.destroyed = true;
-            Engine.doomed.Add(g);
-            foreach (Transform child in g.transform)
-            {
-                Destroy(child.gameObject);
-            }
+            Engine.doomed.Add((GameObject)obj);
+            ((GameObject)obj).kill();
         }
 
         internal Object clone()
@@ -89,6 +84,15 @@ namespace UnityEngine
             foreach (Type t in components.Where(t => t != typeof(RectTransform)))
             {
                 add((Component)Activator.CreateInstance(t));
+            }
+        }
+
+        internal void kill()
+        {
+            destroyed = true;
+            foreach (Transform child in transform)
+            {
+                child.gameObject.kill();
             }
         }
 
