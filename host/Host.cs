@@ -125,7 +125,7 @@ public static class Host
         }
         if (g.GetComponent<TMP_Dropdown>() is TMP_Dropdown dropdown)
         {
-            return dropdown.options[dropdown.value].text;
+            return dropdown.captionText.text;
         }
         string s = g.transform.position + " " + g.transform.rotation.eulerAngles.z.ToString("F2");
         if (g.GetComponent<Camera>() is Camera camera)

@@ -34,7 +34,8 @@ static class Scene
         GameObject routine = make("Routine", prefabs);
         routine.AddComponent<SequenceModule>().sequenceInputField = input("Name", routine);
         GameObject action = make("Action", prefabs);
-        action.AddComponent<CommandModule>().dropdown = make("Dropdown", action).AddComponent<TMP_Dropdown>();
+        TMP_Dropdown dropdown = action.AddComponent<CommandModule>().dropdown = make("Dropdown", action).AddComponent<TMP_Dropdown>();
+        dropdown.captionText = make("Label", dropdown.gameObject).AddComponent<TextMeshProUGUI>();
         GameObject row = make("ActionRow", prefabs);
         row.AddComponent<ConfigCommandModule>().commandInputField = input("Name", row);
         GameObject robot = make("Robot", prefabs);

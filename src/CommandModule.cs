@@ -53,6 +53,9 @@ public class CommandModule : Module
         {
             dropdown.options.Add(new TMP_Dropdown.OptionData("No Command"));
         }
+        // Setting an unchanged value leaves the caption as it was, so it is shown from the new
+        // options here.
+        dropdown.RefreshShownValue();
     }
 
     public string getCommand()

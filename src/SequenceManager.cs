@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using TMPro;
 
@@ -230,7 +231,10 @@ public class SequenceManager : MonoBehaviour
                 {
                     list.Add(new GenerateSequenceModule("autonomousProgram"));
                 }
-                list[list.Count - 1].Add(new GenerationModule("T", "driveToPosition", words[1] + ", " + words[2] + ", " + words[3]));
+                // The plan's numbers are in the current culture, as setSequence writes them; Java
+                // takes them with a decimal point.
+                list[list.Count - 1].Add(new GenerationModule("T", "driveToPosition", float.Parse(words[1]).ToString(CultureInfo.InvariantCulture) + ", " +
+                    float.Parse(words[2]).ToString(CultureInfo.InvariantCulture) + ", " + float.Parse(words[3]).ToString(CultureInfo.InvariantCulture)));
             }else if(words[0] == "C")
             {
                 if (list.Count == 0)
@@ -275,14 +279,22 @@ public class SequenceManager : MonoBehaviour
             "        DrivetrainSubsystem m_drivetrainSubsystem = DrivetrainSubsystem.getInstance();\n\n";
 
             int positionCount = 1;
-            // Each move becomes positionN from 1; position1 is used for the odometry reset.
+            // Each move becomes positionN from 1; position1 is used for the odometry reset, which
+            // does nothing in a routine without moves.
             foreach (GenerationModule gM in g.positionList)
             {
                 body = body + string.Format("        Pose2d position{0} = getPose({1});\n", positionCount, gM.getValue());
                 positionCount++;
             }
 
-            body = body + "\n        Command resetOdo = new InstantCommand(()->m_drivetrainSubsystem.resetOdometryFromPosition(position1), m_drivetrainSubsystem);\n\n";
+            if (g.positionList.Count == 0)
+            {
+                body = body + "\n        Command resetOdo = new InstantCommand();\n\n";
+            }
+            else
+            {
+                body = body + "\n        Command resetOdo = new InstantCommand(()->m_drivetrainSubsystem.resetOdometryFromPosition(position1), m_drivetrainSubsystem);\n\n";
+            }
 
             bool start = true;
             int commandCount = 0;

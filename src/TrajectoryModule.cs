@@ -46,11 +46,11 @@ public class TrajectoryModule : Module
 
     public void onChange()
     {
-        // float.Parse throws on empty or non-numeric text, leaving the fields set before the
-        // failing one updated.
-        x = float.Parse(xInput.text);
-        y = float.Parse(yInput.text);
-        rot = float.Parse(rotInput.text);
+        // Text that is not a number yet, such as an empty field or a lone minus sign, keeps that
+        // value as it was.
+        x = float.TryParse(xInput.text, out float newX) ? newX : x;
+        y = float.TryParse(yInput.text, out float newY) ? newY : y;
+        rot = float.TryParse(rotInput.text, out float newRot) ? newRot : rot;
     }
 
     public void setPositionFromPose(Vector3 pose)

@@ -74,15 +74,30 @@ namespace TMPro
     public class TMP_Dropdown : MonoBehaviour
     {
         public List<OptionData> options = new List<OptionData>();
+        public TMP_Text captionText;
         int chosen;
 
         /// <summary>
-        /// Kept within the options, as Unity's.
+        /// Kept within the options, as Unity's; the caption is shown again only when the value
+        /// changes.
         /// </summary>
         public int value
         {
             get { return chosen; }
-            set { chosen = Math.Max(0, Math.Min(value, options.Count - 1)); }
+            set
+            {
+                if (value == chosen || options.Count == 0)
+                {
+                    return;
+                }
+                chosen = Math.Max(0, Math.Min(value, options.Count - 1));
+                RefreshShownValue();
+            }
+        }
+
+        public void RefreshShownValue()
+        {
+            captionText.text = options.Count > 0 ? options[Math.Min(chosen, options.Count - 1)].text : "";
         }
 
         public class OptionData

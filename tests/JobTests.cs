@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -50,10 +51,10 @@ public class JobTests
     [Fact]
     public void AddButtonsAddListItems()
     {
-        Assert.Equal("0\n0\n0\nA Shoot\nS FirstSequence\nT 0 0 0\nS \nC Shoot\n\n", run("open Canvas/Actions",
+        Assert.Equal("0\n0\n0\nShoot\nA Shoot\nS FirstSequence\nT 0 0 0\nS \nC Shoot\n\n", run("open Canvas/Actions",
             "click Canvas/Actions addConfigCommand", "type Canvas/Actions/List/0/Name Shoot", "click Canvas/Sequence addTrajectory", "click Canvas/Sequence addSequence",
             "click Canvas/Sequence addCommand", "print Canvas/Sequence/List/1/X", "print Canvas/Sequence/List/1/Y",
-            "print Canvas/Sequence/List/1/Rot", "print Canvas/RawValues"));
+            "print Canvas/Sequence/List/1/Rot", "print Canvas/Sequence/List/3/Dropdown", "print Canvas/RawValues"));
     }
 
     [Fact]
@@ -64,8 +65,7 @@ public class JobTests
             "type Canvas/Sequence/List/0/Name Renamed", "choose Canvas/Sequence/List/2/Dropdown 1",
             "click Canvas/Sequence/List/3 closeModule", "drag Canvas/Sequence/List/2 Canvas/Sequence/List/0",
             "print Canvas/RawValues");
-        Assert.Contains("'abc'", output);
-        Assert.EndsWith("\nA Intake\nA Shoot\nC Shoot\nS Renamed\nT 1 2 90\n\n", output);
+        Assert.Equal("A Intake\nA Shoot\nC Shoot\nS Renamed\nT 1 2 90\n\n", output);
     }
 
     [Fact]
@@ -124,7 +124,18 @@ public class JobTests
         Assert.Contains("m_chooser.setDefaultOption(\"autonomousProgram\", autonomousProgram());", output);
         Assert.Contains("resetOdo,\n            command0\n            );", output);
         Assert.Contains("Empty(){\n        DrivetrainSubsystem m_drivetrainSubsystem = DrivetrainSubsystem.getInstance();\n\n\n" +
-            "        Command resetOdo = new InstantCommand(()->m_drivetrainSubsystem.resetOdometryFromPosition(position1), m_drivetrainSubsystem);\n\n\n\n" +
+            "        Command resetOdo = new InstantCommand();\n\n\n\n" +
             "        return new SequentialCommandGroup(\n            resetOdo\n            );", output);
+        // Where the decimal separator is a comma, the Java still takes a decimal point.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("") { NumberFormat = { NumberDecimalSeparator = "," } };
+        try
+        {
+            Assert.Contains("Pose2d position1 = getPose(1.5, -2.25, 90);", start("S Auto\nT 1,5 -2,25 90\n", "click Camera generateCode", "print Canvas/Generated"));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 }
