@@ -34,13 +34,13 @@ public class ImageMovement : MonoBehaviour
         }
         else if(Input.GetMouseButton(0) && !isStartOnUI)
         {
-            Vector3 vector = startPosition - Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            Vector3 v = Camera.main.transform.position + vector;
+            Vector3 dragOffset = startPosition - Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            Vector3 cameraPosition = Camera.main.transform.position + dragOffset;
             // Clamps the camera centre to the field sprite's extents, assuming the sprite is
             // centred at the origin.
-            v.x = Mathf.Clamp(v.x, (fieldImage.bounds.extents.x * -1) + 0, fieldImage.bounds.extents.x + 0);
-            v.y = Mathf.Clamp(v.y, (fieldImage.bounds.extents.y * -1) + 0, fieldImage.bounds.extents.y + 0);
-            Camera.main.transform.position = v;
+            cameraPosition.x = Mathf.Clamp(cameraPosition.x, (fieldImage.bounds.extents.x * -1) + 0, fieldImage.bounds.extents.x + 0);
+            cameraPosition.y = Mathf.Clamp(cameraPosition.y, (fieldImage.bounds.extents.y * -1) + 0, fieldImage.bounds.extents.y + 0);
+            Camera.main.transform.position = cameraPosition;
         }
 
         if (Input.GetAxis("Mouse ScrollWheel") != 0 && !EventSystem.current.IsPointerOverGameObject())

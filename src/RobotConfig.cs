@@ -61,9 +61,9 @@ public class RobotConfig : MonoBehaviour
 
     void setRobotScale(){
         // Example: 0.8255 m is about 1.183 world units, giving a scale near 1.849.
-        float aX = fieldLengthToWorldLength(robotWidthInMeters)/0.64f;
-        float aY = fieldLengthToWorldLength(robotLengthInMeters)/0.64f;
-        transform.localScale = new Vector3(aX, aY, 1);
+        float scaleX = fieldLengthToWorldLength(robotWidthInMeters)/0.64f;
+        float scaleY = fieldLengthToWorldLength(robotLengthInMeters)/0.64f;
+        transform.localScale = new Vector3(scaleX, scaleY, 1);
     }
 
     void Update()
@@ -203,9 +203,9 @@ public class RobotConfig : MonoBehaviour
     {
         if (!isOnUI)
         {
-            Vector2 offset = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            Vector2 cursor = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             
-            transform.position = new Vector3(offset.x + startPosition.x, offset.y + startPosition.y, transform.position.z);
+            transform.position = new Vector3(cursor.x + startPosition.x, cursor.y + startPosition.y, transform.position.z);
             displayPose();
         }
     }
