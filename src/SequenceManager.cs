@@ -117,10 +117,10 @@ public class SequenceManager : MonoBehaviour
         string sq = "";
         // Marker poses are written first, then actions, then the list items in sibling order,
         // matching what processSequence expects.
-        foreach (Transform robot in robotList.transform)
+        foreach (Transform marker in robotList.transform)
         {
-            Vector3 t = robot.GetComponent<RobotConfig>().getFieldPose();
-            sq += string.Format("P {0} {1} {2}\n", t.x, t.y, t.z);
+            Vector3 pose = marker.GetComponent<RobotConfig>().getFieldPose();
+            sq += string.Format("P {0} {1} {2}\n", pose.x, pose.y, pose.z);
         }
 
         foreach(string s in commandList){
@@ -215,7 +215,7 @@ public class SequenceManager : MonoBehaviour
             "public static SendableChooser<Command> m_chooser = new SendableChooser<>();\n" +
             "    public static void swapAutonomousCommands() {\n";
 
-        List<GenerateSequenceModule> list = new List<GenerateSequenceModule>();
+        List<GenerateSequenceModule> sequenceModules = new List<GenerateSequenceModule>();
 
         // Builds one Java method per routine; moves and actions before any "S" line go into a
         // default routine named autonomousProgram.
@@ -224,29 +224,29 @@ public class SequenceManager : MonoBehaviour
             string[] words = line.Split(' ');
             if (words[0] == "S")
             {
-                list.Add(new GenerateSequenceModule(words[1]));
+                sequenceModules.Add(new GenerateSequenceModule(words[1]));
             } else if(words[0] ==  "T")
             {
-                if(list.Count == 0)
+                if(sequenceModules.Count == 0)
                 {
-                    list.Add(new GenerateSequenceModule("autonomousProgram"));
+                    sequenceModules.Add(new GenerateSequenceModule("autonomousProgram"));
                 }
                 // The plan's numbers are in the current culture, as setSequence writes them; Java
                 // takes them with a decimal point.
-                list[list.Count - 1].Add(new GenerationModule("T", "driveToPosition", float.Parse(words[1]).ToString(CultureInfo.InvariantCulture) + ", " +
+                sequenceModules[sequenceModules.Count - 1].Add(new GenerationModule("T", "driveToPosition", float.Parse(words[1]).ToString(CultureInfo.InvariantCulture) + ", " +
                     float.Parse(words[2]).ToString(CultureInfo.InvariantCulture) + ", " + float.Parse(words[3]).ToString(CultureInfo.InvariantCulture)));
             }else if(words[0] == "C")
             {
-                if (list.Count == 0)
+                if (sequenceModules.Count == 0)
                 {
-                    list.Add(new GenerateSequenceModule("autonomousProgram"));
+                    sequenceModules.Add(new GenerateSequenceModule("autonomousProgram"));
                 }
-                list[list.Count - 1].Add(new GenerationModule("C", "command", words[1]));
+                sequenceModules[sequenceModules.Count - 1].Add(new GenerationModule("C", "command", words[1]));
             }
         }
 
         bool isFirstSequence = true;
-        foreach(GenerateSequenceModule g in list)
+        foreach(GenerateSequenceModule g in sequenceModules)
         {
             if (isFirstSequence)
             {
@@ -272,7 +272,7 @@ public class SequenceManager : MonoBehaviour
             "            return new Pose2d(x, y, new Rotation2d(Math.toRadians(rot)));\n" +
             "        }\n\n";
 
-        foreach (GenerateSequenceModule g in list)
+        foreach (GenerateSequenceModule g in sequenceModules)
         {
 
             body = body + "    public static Command " + g.getName() + "(){\n" +
@@ -296,7 +296,7 @@ public class SequenceManager : MonoBehaviour
                 body = body + "\n        Command resetOdo = new InstantCommand(()->m_drivetrainSubsystem.resetOdometryFromPosition(position1), m_drivetrainSubsystem);\n\n";
             }
 
-            bool start = true;
+            bool isFirstMove = true;
             int commandCount = 0;
             int trajectoryCount = 2;
             foreach (GenerationModule gM in g.generatedList)
@@ -309,8 +309,8 @@ public class SequenceManager : MonoBehaviour
                 {
                     // The first move only sets the start pose, so no drive command is made for it
                     // and drive commands start at index 2.
-                    if (start) {
-                        start = false;
+                    if (isFirstMove) {
+                        isFirstMove = false;
                         continue;
                     }
 
@@ -334,7 +334,7 @@ public class SequenceManager : MonoBehaviour
             "            resetOdo,\n";
 
             // The counters are reset so the names in the command group match those declared above.
-            start = true;
+            isFirstMove = true;
             commandCount = 0;
             trajectoryCount = 2;
             foreach (GenerationModule gM in g.generatedList)
@@ -345,9 +345,9 @@ public class SequenceManager : MonoBehaviour
                     commandCount++;
                 }else if(gM.getType() == "T")
                 {
-                    if (start)
+                    if (isFirstMove)
                     {
-                        start = false;
+                        isFirstMove = false;
                         continue;
                     }
                     body = body + "            " + gM.getName() + trajectoryCount + ",\n";
