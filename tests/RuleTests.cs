@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The public calls that the jobs rest on: RobotConfig's conversions and LinkedVectorList.
+/// The public calls that the scripts rest on: RobotConfig's conversions and LinkedVectorList.
 /// </summary>
 public class RuleTests
 {

@@ -5,12 +5,12 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// One test a job, through the host's loop as a user types it; each starts a fresh scene with a
+/// What a user does, typed into the host's loop; each test starts a fresh scene with a
 /// PlayerPrefs file of its own.
 /// </summary>
-public class JobTests
+public class UserTests
 {
-    public JobTests()
+    public UserTests()
     {
         PlayerPrefs.path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
     }
